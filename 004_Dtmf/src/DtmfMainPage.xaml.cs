@@ -17,7 +17,6 @@ using System.Windows.Navigation;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Audio;
 using System.Windows.Threading;
-using Alletra.Diagnostics;
 using System.Collections.Generic;
 
 namespace Dtmf
