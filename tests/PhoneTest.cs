@@ -25,5 +25,15 @@ namespace Tests
             Console.SetOut(Output);
             return new Phone(app, startPage);
         }
+
+        /// <summary>
+        /// What the phone printed since the last call.
+        /// </summary>
+        protected string Printed()
+        {
+            var printed = Output.ToString();
+            Output.GetStringBuilder().Clear();
+            return printed;
+        }
     }
 }
