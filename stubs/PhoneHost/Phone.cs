@@ -37,7 +37,7 @@ namespace PhoneHost
         public void Do(string command)
         {
             var words = command.Trim().Split(' ', 2);
-            var element = words.Length > 1 ? Page.FindName(words[1]) : null;
+            var element = words.Length > 1 ? Page?.FindName(words[1]) : null;
             if (words[0] == "tap" && element is Button button && button.IsEnabled)
                 button.OnClick();
             else if (words[0] == "tap" && element is ToggleSwitch toggle && toggle.IsEnabled)
