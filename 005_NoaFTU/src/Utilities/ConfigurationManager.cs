@@ -12,8 +12,6 @@ using System.IO.IsolatedStorage;
 using System.Xml.Linq;
 using Microsoft.Phone.Net.NetworkInformation;
 using Nokia.Device.Utilities.Data;
-using Nokia.Device.Utilities.Exceptions;
-using Nokia.Device.Utilities.Interface;
 
 namespace NoaFTU.Utilities
 {
