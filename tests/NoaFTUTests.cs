@@ -27,7 +27,8 @@ namespace Tests
         [InlineData("fa-IR", "PHONE_NETWORK=off", "This country is on the embargo list")]
         [InlineData("en-GB", "PHONE_SIM_MCC=368", "This country is on the embargo list")]
         [InlineData("en-GB", "PHONE_NETWORK=on", "This country is not on the embargo list")]
-        [InlineData("", "PHONE_SIM_MCC=368", "Unable to load/parse configurration file")]
+        [InlineData("", "PHONE_SIM_MCC=368", "This country is on the embargo list")]
+        [InlineData("fa-Arab-IR", "PHONE_NETWORK=off", "This country is on the embargo list")]
         public void PageShowsWhetherTheCountryIsListed(string cultureName, string setting, string shown)
         {
             Assert.Equal(shown, Open(cultureName, setting).Country.Text);
@@ -42,9 +43,16 @@ namespace Tests
         [Fact]
         public void ErrorsReachTheCallerAsArgumentException()
         {
-            CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
-            var error = Assert.Throws<ArgumentException>(() => ConfigurationManager.IsCountryBelongsToEmbargoNations());
-            Assert.IsType<IndexOutOfRangeException>(error.InnerException);
+            File.Move("nokia-startup-settings.confml", "nokia-startup-settings.moved");
+            try
+            {
+                var error = Assert.Throws<ArgumentException>(() => ConfigurationManager.IsCountryBelongsToEmbargoNations());
+                Assert.IsType<FileNotFoundException>(error.InnerException);
+            }
+            finally
+            {
+                File.Move("nokia-startup-settings.moved", "nokia-startup-settings.confml");
+            }
         }
 
         [Fact]

@@ -52,14 +52,15 @@ namespace NoaFTU.Utilities
                           if ( null != dataroot)
                           {
                               //match local culture
-                              string currentCountryCode = System.Globalization.CultureInfo.CurrentCulture.Name.Split('-')[1];
+                              string[] cultureParts = System.Globalization.CultureInfo.CurrentCulture.Name.Split('-');
+                              string currentCountryCode = Array.Find(cultureParts, part => part.Length == 2 && part == part.ToUpperInvariant()) ?? string.Empty;
                               //Check if current country code is present in repository
                               if (IsNodeValuePresent(currentCountryCode, "country_code", dataroot.Element(nameSpace + "nokia-startup-settings"), nameSpace))
                               {
-                                  // For example, culture "en-US" splits to "US". If a settings
-                                  // entry's country_code is "US", the method returns here. A
-                                  // culture name without a '-' makes the [1] index throw, and that
-                                  // exception is rethrown below.
+                                  // For example, culture "en-US" or "zh-Hans-CN" gives its region
+                                  // part, "US" or "CN". If a settings entry's country_code is that,
+                                  // the method returns here. A culture name without a region part gives an
+                                  // empty code, which matches no entry.
                                   return true;
                               }
                               else
@@ -88,7 +89,7 @@ namespace NoaFTU.Utilities
             }
             catch (Exception exception)
             {
-                // Wraps every failure, including load, parse and index errors, in an
+                // Wraps every failure, including load and parse errors, in an
                 // ArgumentException that keeps the original as its inner exception.
                 throw new ArgumentException("Unable to load/parse configurration file", exception);
             }
