@@ -191,7 +191,10 @@ namespace Bluetooth
         {
             StopProgressBar();
             Bluetooth_onoff.IsEnabled = true;
+            // Detached so showing the outcome does not start the sequence a second time.
+            Bluetooth_onoff.Checked -= BluetoothToggle_Checked;
             Bluetooth_onoff.IsChecked = btinterfaceup;
+            Bluetooth_onoff.Checked += BluetoothToggle_Checked;
         }
         // end Thread
 
@@ -203,9 +206,11 @@ namespace Bluetooth
                     StartProgressBar(); 
                     Bluetooth_onoff.IsEnabled = false;
                     // Resets the toggle to the last known state until the worker reports the
-                    // outcome; a change in IsChecked raises the toggle's Checked or Unchecked
-                    // handler.
+                    // outcome, with the Unchecked handler detached so the reset does not stop the
+                    // radio.
+                    Bluetooth_onoff.Unchecked -= BluetoothToggle_Unchecked;
                     Bluetooth_onoff.IsChecked = btinterfaceup;
+                    Bluetooth_onoff.Unchecked += BluetoothToggle_Unchecked;
                     bw.RunWorkerAsync();
                 }
                 else if (bw.IsBusy)
