@@ -413,9 +413,8 @@ namespace Dtmf
 
             if (howManyPressed == HowManyRequired)
             {
-                // Written to the field, not the property, so the addendum shows at the next
-                // UpdateStatus, for instance when Routing or Volume is set.
-                instructionAddendum = " or press " + buttonContinue.Content;
+                // Set through the property, so the prompt shows at once.
+                InstructionAddendum = " or press " + buttonContinue.Content;
                 buttonContinue.IsEnabled = true;
                 Trace($"{HowManyRequired} button has been pressed");
             }
@@ -441,10 +440,10 @@ namespace Dtmf
                     {
                         // test loudspeaker
                         Routing = AudioRouting.loudspeaker;
-                        // Written to fields after the Routing setter has already refreshed the
-                        // status text, so they show at the next UpdateStatus.
+                        // The Routing setter has already refreshed the status text; setting the
+                        // addendum through its property refreshes it again with both new values.
                         instruction = "Press keys to test DTMF tones";
-                        instructionAddendum = "";
+                        InstructionAddendum = "";
 
                         // reset the pressed status
                         foreach (var key in keys)
