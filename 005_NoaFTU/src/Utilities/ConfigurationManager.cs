@@ -59,8 +59,8 @@ namespace NoaFTU.Utilities
                               {
                                   // For example, culture "en-US" or "zh-Hans-CN" gives its region
                                   // part, "US" or "CN". If a settings entry's country_code is that,
-                                  // the method returns here. A culture name without a region part gives an
-                                  // empty code, which matches no entry.
+                                  // the method returns here. A culture name without a region part
+                                  // gives an empty code, which matches no entry.
                                   return true;
                               }
                               else
